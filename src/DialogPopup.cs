@@ -95,10 +95,10 @@ public class DialogPopup : FContainer{
 		zooName = "A forgotten Space Zoo";
 
 		// Read in the missions xml
-	    TextAsset bindata = (TextAsset)Resources.Load("Config/smashriot-config", typeof(TextAsset));
+	    TextAsset bindata = (TextAsset)Resources.Load("Config/obnetix-config", typeof(TextAsset));
 		if (!bindata)
 		{
-	        Debug.Log("DialogPopup: Couldn't load the xml data from: Config/smashriot-config");
+	        Debug.Log("DialogPopup: Couldn't load the xml data from: Config/obnetix-config");
 		}
 		// When the asset fails to load, only a log line is written before this dereference runs.
 		string xmlString = bindata.ToString();  

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using PathologicalGames;
 
 /// <summary>
 /// Base enemy: a physics body that chases the player through pathfinding and fires circle bursts

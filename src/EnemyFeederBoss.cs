@@ -29,7 +29,7 @@ public class EnemyFeederBoss : Enemy {
 		enemySprite.RemoveFromContainer();
 		
 		// Decrease the speed of the large EnemyFeederBoss, compared to the original enemy sprites
-		physicsComponent3D.rigidbody3d.mass = 400;
+		physicsComponent3D.rigidbody.mass = 400;
 		
 		// Increasing the amount of hp for this boss enemy
 		healthComponent.SetMaxHealth(1200);

@@ -27,7 +27,7 @@ public class EnemySpawner : Enemy
 		// A delay pushes the timer below zero and stretches the first door-opening phase: with a
 		// delay of 2 the timer starts at -2, so three seconds pass before the fade-in.
 		spawnTimer -= spawningDelay;
-		physicsComponent3D.rigidbody3d.mass = 100000f;
+		physicsComponent3D.rigidbody.mass = 100000f;
 		pathfindingComponent.disablePathfinding();
 		healthComponent.SetMaxHealth(250f);
 		FSprite fSprite = new FSprite("obnetix-turret-bg");

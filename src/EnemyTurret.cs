@@ -18,7 +18,7 @@ public class EnemyTurret : Enemy
 	{
 		// The large mass keeps collisions from shoving the turret, and pathfinding is off so it
 		// never moves.
-		physicsComponent3D.rigidbody3d.mass = 100000f;
+		physicsComponent3D.rigidbody.mass = 100000f;
 		pathfindingComponent.disablePathfinding();
 		pathfindingComponent.setTurningRate(10f);
 		bulletManagerComponent.enableBulletTrails(4);

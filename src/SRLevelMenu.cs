@@ -69,7 +69,7 @@ public class SRLevelMenu : Page
 
     private void HandleMissionButtonRelease(FButton button)
     {
-        SRSpaceZoo.instance.changePage(Page.PageType.MainPage);
+        SRSpaceZoo.instance.changePage(PageType.MainPage);
     }
 
     /// <summary>
@@ -420,7 +420,7 @@ public class SRLevelMenu : Page
             SRSpaceZoo.instance.setLevelNumber(hoverButton.levelNumber);
         }
 
-        SRSpaceZoo.instance.changePage(Page.PageType.GamePage);
+        SRSpaceZoo.instance.changePage(PageType.GamePage);
     }
 
     #endregion

@@ -138,17 +138,17 @@ public class SRMainMenu : Page
 
     private void HandleStartButtonRelease(FButton button)
     {
-        SRSpaceZoo.instance.changePage(Page.PageType.LevelPage);
+        SRSpaceZoo.instance.changePage(PageType.LevelPage);
     }
 
     private void HandleSettingsButtonRelease(FButton button)
     {
-        SRSpaceZoo.instance.changePage(Page.PageType.SettingsPage);
+        SRSpaceZoo.instance.changePage(PageType.SettingsPage);
     }
 
     private void HandleAboutButtonRelease(FButton button)
     {
-        SRSpaceZoo.instance.changePage(Page.PageType.AboutPage);
+        SRSpaceZoo.instance.changePage(PageType.AboutPage);
     }
 
 

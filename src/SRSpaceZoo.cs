@@ -203,6 +203,8 @@ public class SRSpaceZoo : MonoBehaviour
 	public void sendStatsMessage()
 	{	
 		string url = SRStatsTracker.Instance.getStatURL();
+		if (url == null)
+			return;
 		
 		WWW www = new WWW(url);
 		
