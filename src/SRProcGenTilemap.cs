@@ -1,7 +1,7 @@
 /*
  * Generates a random level as map XML in the same TMX form as the map files, for
  * SRTilemap.procGenTMX to parse. The Collision layer is walled all round with a two tile corridor
- * kept open inside the wall, some random wall runs in the middle and a two tile exit in the top or
+ * kept open inside the wall, some random rooms in the middle and a two tile exit in the top or
  * bottom wall. Objects are only placed on open tiles that a flood fill from the corridor reaches,
  * so each of them, the player's spawn and the exit are reachable from one another.
  */
@@ -37,14 +37,23 @@ public class SRProcGenTilemap {
 			}
 		}
 		
-		// Inner walls are straight runs kept off the two tiles inside the outer wall.
-		for (int walls = Random.Range(5, 10); walls > 0; walls--) {
-			int col = Random.Range(3, tilesWide-3);
-			int row = Random.Range(3, tilesHigh-3);
-			bool across = Random.Range(0, 2) == 0;
-			for (int n = Random.Range(3, 9); n > 0 && col < tilesWide-3 && row < tilesHigh-3; n--) {
-				tiles[col+row*tilesWide] = WALL_TILE;
-				if (across) col++; else row++;
+		// Inner walls are the outlines of a few rooms kept off the two tiles inside the outer wall.
+		for (int rooms = Random.Range(2, 5); rooms > 0; rooms--) {
+			int left = Random.Range(3, tilesWide-11);
+			int top = Random.Range(3, tilesHigh-9);
+			int right = left+Random.Range(5, 9);
+			int bottom = top+Random.Range(5, 7);
+			for (int col = left; col <= right; col++) {
+				for (int row = top; row <= bottom; row++) {
+					if (col == left || col == right || row == top || row == bottom) tiles[col+row*tilesWide] = WALL_TILE;
+				}
+			}
+			// Most rooms get a two tile door in their top or bottom wall; the rest, and rooms whose
+			// door another room walls up, stay closed.
+			if (Random.Range(0, 4) > 0) {
+				int door = Random.Range(left+1, right-1)+(Random.Range(0, 2) == 0 ? top : bottom)*tilesWide;
+				tiles[door] = 0;
+				tiles[door+1] = 0;
 			}
 		}
 		

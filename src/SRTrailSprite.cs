@@ -33,15 +33,15 @@ public class SRTrailSprite : FSprite
 		lineColor = color;
 	}
 	
-	public void MoveTo(float x, float y)
+	public void MoveTo(float pointX, float pointY)
 	{
-		penPosition = new Vector2(x, y);
+		penPosition = new Vector2(pointX, pointY);
 	}
 	
 	// A segment under half a point is skipped and the pen stays, so the next one joins on
-	public void LineTo(float x, float y)
+	public void LineTo(float pointX, float pointY)
 	{
-		Vector2 linePoint = new Vector2(x, y);
+		Vector2 linePoint = new Vector2(pointX, pointY);
 		FDrawingQuad quad = new FDrawingQuad(lineColor);
 		
 		if (quad.SetLineVertices(penPosition, linePoint, lineThickness, null))

@@ -19,6 +19,8 @@ while (true)
 	StreamReader reader = new StreamReader(stream, Encoding.ASCII);
 	// Request line: GET http://host/path?query HTTP/1.1
 	string requestLine = reader.ReadLine();
+	// A client that quits before sending its request leaves nothing to answer.
+	if (requestLine == null) continue;
 	while (!string.IsNullOrEmpty(reader.ReadLine())) { }
 	Console.WriteLine(requestLine.Split(' ')[1]);
 	byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");

@@ -33,13 +33,11 @@ namespace UnityEngine
 		public Vector3 position
 		{
 			get { return transform.position; }
-			set { transform.position = value; }
 		}
 
 		public Quaternion rotation
 		{
 			get { return transform.rotation; }
-			set { transform.rotation = value; }
 		}
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -269,16 +267,17 @@ namespace UnityEngine
 
 			// Every live collider against every live collider that moves, each pair once.
 			List<Collider> live = colliders.FindAll(c => c.live);
+			List<bool> moves = live.ConvertAll(Moves);
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			List<(Collider, Collider)> started = new List<(Collider, Collider)>();
 			for (int i = 0; i < live.Count; i++)
 			{
 				Collider a = live[i];
-				if (!Moves(a)) continue;
+				if (!moves[i]) continue;
 				for (int j = 0; j < live.Count; j++)
 				{
 					Collider b = live[j];
-					if (j == i || (j < i && Moves(b)) || !Meets(a, b)) continue;
+					if (j == i || (j < i && moves[j]) || !Meets(a, b)) continue;
 					(Collider, Collider) pair = j < i ? (b, a) : (a, b);
 					now.Add(pair);
 					if (!touching.Contains(pair)) started.Add(pair);
