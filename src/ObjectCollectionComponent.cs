@@ -26,7 +26,7 @@ public class ObjectCollectionComponent : MonoBehaviour
 		this.collectorPhysics = PhysicsComponent3D.Create("collectorGO");
 		this.collectorPhysics.transform.position = this.transform.position;
 		this.collectorPhysics.transform.parent = this.transform;
-		this.collectorPhysics.AddRigidBody3D(1f, 0f);
+		this.collectorPhysics.AddRigidBody3D(0f, 1f);
 		this.collectorPhysics.AddSphereCollider3D(radius);
 		this.collectorPhysics.StopPhysics();
 		this.collectorPhysics.gameObject.layer = 16;

@@ -31,12 +31,14 @@ public class PhysicsComponent3D : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The second argument is the angular drag. Rotation here changes only where scripts set it,
-	/// so nothing reads it.
+	/// Drag first, then mass: ships, animals and enemies weigh 100 (the feeder boss is slowed by a
+	/// mass of 400, turrets held by 100000), bullets 0.1 and terrain 1000. Moving callers set their
+	/// own drag afterwards.
 	/// </summary>
-	public void AddRigidBody3D(float mass, float angularDrag)
+	public void AddRigidBody3D(float drag, float mass)
 	{
 		Rigidbody body = this.gameObject.AddComponent<Rigidbody>();
+		body.drag = drag;
 		body.mass = mass;
 	}
 	

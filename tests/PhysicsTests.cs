@@ -153,13 +153,13 @@ public class PhysicsTests
 	public void RammingAnEnemyHurtsTheShipOncePerTouch()
 	{
 		Player player = newPlayer();
-		newEnemy(52f);
+		Enemy enemy = newEnemy(52f);
 		frames(20);
 		Assert.Equal(45f, player.healthComponent.hitPoints);
 
 		player.physicsComponent3D.SetPosition(new Vector2(40f, 0f));
 		frames(5);
-		player.physicsComponent3D.SetPosition(new Vector2(40f, -80f));
+		player.physicsComponent3D.SetPosition(new Vector2(enemy.x, enemy.y));
 		frames(5);
 		Assert.Equal(40f, player.healthComponent.hitPoints);
 	}

@@ -39,7 +39,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 
 		public static string persistentDataPath { get; set; } =
-			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "spacezoo-game");
+			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "spacezoo-game");
 
 		public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
 	}
