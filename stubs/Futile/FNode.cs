@@ -65,16 +65,6 @@ public class FNode
 			return root is FStage && Futile._stages.Contains((FStage)root);
 		}
 	}
-
-	internal bool isAncestryVisible
-	{
-		get
-		{
-			for (FNode node = this; node != null; node = node.container)
-				if (!node.isVisible) return false;
-			return true;
-		}
-	}
 }
 
 public class FContainer : FNode

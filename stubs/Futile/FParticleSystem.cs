@@ -24,8 +24,7 @@ public class FParticleSystem : FNode
 	private class Particle
 	{
 		public FParticleDefinition definition;
-		public float age, scale, rotation;
-		public Color color;
+		public float age;
 	}
 
 	private int _maxParticles;
@@ -43,8 +42,7 @@ public class FParticleSystem : FNode
 	{
 		if (_maxParticles <= 0) return;
 		if (_particles.Count >= _maxParticles) _particles.RemoveAt(0);
-		FParticleDefinition copy = definition.copy();
-		_particles.Add(new Particle { definition = copy, scale = copy.startScale, rotation = copy.startRotation, color = copy.startColor });
+		_particles.Add(new Particle { definition = definition.copy() });
 	}
 
 	private void HandleUpdate()
@@ -61,11 +59,6 @@ public class FParticleSystem : FNode
 			particle.age += dt;
 			d.x += d.speedX * dt;
 			d.y += d.speedY * dt;
-			float t = d.lifetime > 0f ? Mathf.Min(particle.age / d.lifetime, 1f) : 1f;
-			particle.scale = d.startScale + (d.endScale - d.startScale) * t;
-			particle.rotation = d.startRotation + (d.endRotation - d.startRotation) * t;
-			particle.color = new Color(d.startColor.r + (d.endColor.r - d.startColor.r) * t, d.startColor.g + (d.endColor.g - d.startColor.g) * t,
-				d.startColor.b + (d.endColor.b - d.startColor.b) * t, d.startColor.a + (d.endColor.a - d.startColor.a) * t);
 		}
 		_particles.RemoveAll(particle => particle.definition.delay <= 0f && particle.age >= particle.definition.lifetime);
 	}

@@ -199,7 +199,6 @@ namespace UnityEngine
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Exp(float power) => (float)Math.Exp(power);
-		public static float Min(float a, float b) => a < b ? a : b;
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 	}
 
