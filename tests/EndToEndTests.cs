@@ -94,17 +94,17 @@ public class EndToEndTests
 	[Fact]
 	public void LevelEndReportsStatisticsOnlyWhenTheyAreOn()
 	{
-		// Lets the reports of earlier tests land before the count starts.
-		Thread.Sleep(200);
-		requests.Clear();
-		Predicate<string> levelReport = url => url.Contains("&GL=");
+		// A player name of its own keeps late reports of earlier tests out of the count.
+		Predicate<string> levelReport = url => url.Contains("&GL=") && url.Contains("&Player=StatsCheck");
 		startLevelOne();
+		SRPlayerSaveData.setPreferenceString("preferencePlayerName", "StatsCheck");
 		SRPlayerSaveData.setPreferenceBool("preferenceStatistics", false);
 		flyRightToSuccess();
 		waitFor(() => false, 30);
 		Assert.DoesNotContain(requests.ToArray(), levelReport);
 
 		startLevelOne();
+		SRPlayerSaveData.setPreferenceString("preferencePlayerName", "StatsCheck");
 		flyRightToSuccess();
 		Assert.True(waitFor(() => Array.Exists(requests.ToArray(), levelReport)));
 		Assert.Contains("&GM=1&GL=1&GS=1&GV=Y&", Array.Find(requests.ToArray(), levelReport));
@@ -113,8 +113,9 @@ public class EndToEndTests
 	[Fact]
 	public void TitleShowsTheUpdateButtonOnlyForANewerVersion()
 	{
-		TestGame.Boot();
+		// Counted before the boot, whose first frame already sends the request.
 		int served = requests.Count;
+		TestGame.Boot();
 		Assert.True(waitFor(() => requests.Count > served));
 		waitFor(() => false, 20);
 		Assert.Equal(3, TestGame.Show().FindAll(line => line.StartsWith("button ")).Count);

@@ -17,6 +17,8 @@ public static class TestGame
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "spacezoo-tests", Guid.NewGuid().ToString());
 		Directory.CreateDirectory(Application.persistentDataPath);
 		UnityEngine.Random.InitState(1);
+		// The tracker is a static singleton; a new player process starts with it empty.
+		SRStatsTracker.Instance.clearStats();
 		output = new StringWriter();
 		host = new GameHost(output);
 		host.Boot();
