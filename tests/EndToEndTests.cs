@@ -148,9 +148,31 @@ public class EndToEndTests
 		Assert.Contains("button Title @ 0,-160", TestGame.Show());
 	}
 
+	[Fact]
+	public void TwinStickJoystickThrustsWithTheLeftStickAndAimsWithTheRight()
+	{
+		TestGame.Boot();
+		TestGame.ClickText("Settings");
+		// The Twin Stick-Joystick toggle
+		TestGame.Run("click 42 -89");
+		TestGame.ClickText("Title");
+		TestGame.Run("joystick Pad");
+		startLevelOneFromTitle();
+
+		TestGame.Run("axis LeftHorizontal 1");
+		TestGame.Run("axis RightHorizontal 1");
+		TestGame.Run("frames 300");
+		Assert.Contains("label SUCCESS @ 0,-1", TestGame.Show());
+	}
+
 	private static void startLevelOne()
 	{
 		TestGame.Boot();
+		startLevelOneFromTitle();
+	}
+
+	private static void startLevelOneFromTitle()
+	{
 		TestGame.ClickText("Start");
 		TestGame.ClickText("X");
 		TestGame.ClickText("1");
