@@ -42,13 +42,14 @@ public class SRAnimatedSprite : FSprite
 	{
 		startIndex = newStartIndex;
 		stopIndex = newStopIndex;
-		// frameIndex takes the raw start value before clamping, so a negative start leaves the
-		// index below the range and playback never advances.
-		frameIndex = startIndex;
 		
 		if (startIndex < 0)
 		{
 			startIndex = 0;
+		}
+		if (startIndex > frameElements.Count-1)
+		{
+			startIndex = frameElements.Count-1;
 		}
 		// The stop index is clamped to the last frame added so far, so all frames must be added
 		// before this call.
@@ -64,6 +65,7 @@ public class SRAnimatedSprite : FSprite
 		{
 			stopIndex = startIndex;
 		}
+		frameIndex = startIndex;
 		
 		// Setting a range switches to play-once mode until startLooping is called.
 		loopAnimation = false;

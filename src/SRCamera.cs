@@ -213,8 +213,8 @@ public class SRCamera
                 this.currentAmplitude = newAmplitude;
             }
             // Only shakes of amplitude 5 or more flash the contrast effect, and the flash starts
-            // at that amplitude.
-            if (currentAmplitude >= 5)
+            // at the stronger shake's amplitude.
+            if (newAmplitude >= 5)
             {
                 this.contrastEnhance.intensity = this.currentAmplitude;
             }
@@ -223,9 +223,9 @@ public class SRCamera
 
     public void update(float dt)
     {
-        // With positive dt, an idle shake goes straight to stop and clears the flash.
+        // An idle shake goes straight to stop and clears the flash.
         this.currentDuration -= dt;
-        if (this.currentDuration < 0)
+        if (this.currentDuration <= 0)
         {
             this.stop();
             this.contrastEnhance.intensity = 0;

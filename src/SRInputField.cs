@@ -103,10 +103,10 @@ public class SRInputField : FContainer
                 }
                 else if (currentCharacter == "\n"[0] || currentCharacter == "\r"[0])
                 {
-                    // Enter saves and clears isActive, but the loop keeps going. Characters after
-                    // the Enter in the same frame are still checked and ignored, because the guard
-                    // is only tested once per frame.
+                    // Enter saves and ends editing, so characters after it in the same frame are
+                    // dropped.
                     setPreferenceString();
+                    break;
                 }
                 else
                 {

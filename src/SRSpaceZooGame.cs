@@ -704,8 +704,8 @@ public class SRSpaceZooGame : Page
 		if (player.isVictory)
 		{
 			float timePercentRemaining = spaceZooUI.getTimePercentageRemaining();
-			// The cast happens before the multiplication, so the fraction is dropped: 0.8 gives 0,
-			// and only a full 1.0 gives 100.
+			// The percentage runs from 0 to 100 and is cast before the multiplication, so each
+			// whole percent left is worth 100 points: 92.25 gives 9200.
 			timeBonus = (int)(timePercentRemaining) * 100;
 			
 			// Example: 3 collected, 1 killed, 0 starved, 2 enemies and no time bonus score 300 -

@@ -197,7 +197,7 @@ public class SRStatsTracker {
         URL += "&Build=24";
         URL += "&Type=" + 0;
         URL += "&Client=" + SystemInfo.deviceUniqueIdentifier;
-        URL += "&Player=" + SRPlayerSaveData.getPreferenceString("preferencePlayerName");
+        URL += "&Player=" + Uri.EscapeDataString(SRPlayerSaveData.getPreferenceString("preferencePlayerName").Replace(" ", "_"));
         // Every space in the whole address becomes an underscore, including spaces in the version
         // text and in the player name.
         URL = URL.Replace(" ", "_");
@@ -217,7 +217,7 @@ public class SRStatsTracker {
             URL += "&Build=24";
             URL += "&Type=" + 0;
             URL += "&Client=" + SystemInfo.deviceUniqueIdentifier;
-		    URL += "&Player=" + SRPlayerSaveData.getPreferenceString("preferencePlayerName");
+		    URL += "&Player=" + Uri.EscapeDataString(SRPlayerSaveData.getPreferenceString("preferencePlayerName").Replace(" ", "_"));
             if (gameState == 0) {
                 URL += "&SGDN=" + SystemInfo.graphicsDeviceName;
                 URL += "&SGDV=" + SystemInfo.graphicsDeviceVendor;

@@ -78,8 +78,8 @@ public class SRTilemap : FContainer {
 	/// <summary>
 	/// Only the first child of the document root is read as the map. Node order matters: objects
 	/// get the pathfinding grid as it stands when their group is reached, so if the Collision layer
-	/// comes after the object group they are built with a null grid. Layers without children are
-	/// skipped.
+	/// comes after the object group they are built with a null grid. Animals are spawned once the
+	/// whole map is read. Layers without children are skipped.
 	/// </summary>
 	public void parseTMX(string fileDataTMX) {
 		XMLReader r = new XMLReader();
@@ -95,11 +95,10 @@ public class SRTilemap : FContainer {
 			}
 			else if (mapNode.tagName == "objectgroup") {
 				parseObjectLayer(mapNode);
-				// Runs after every object group and reads all spawner positions gathered so far,
-				// not only those from this group.
-				spawnAnimals();
 			}
 		}		
+		// Runs once, after every object group, over the spawner positions of all groups.
+		spawnAnimals();
 	}
 	
 	/// <summary>
@@ -138,9 +137,12 @@ public class SRTilemap : FContainer {
 		}
 		
 		string data = tileData.value;
-		// The first CSV value picks the tileset: data "5,5,0,..." gives 5.
-		string tileFirstGID = data.Substring(0, data.IndexOf(','));
-		int tileFirstGIDNum = int.Parse(tileFirstGID);
+		// The first CSV value that is not an empty tile picks the tileset: data "0,5,0,..." gives
+		// 5.
+		int tileFirstGIDNum = 0;
+		foreach (string tileFirstGID in data.Split(',')) {
+			if (int.TryParse(tileFirstGID, out tileFirstGIDNum) && tileFirstGIDNum > 0) break;
+		}
 		
 		string tilesetBaseName = getTilesetNameForID(tileFirstGIDNum);
 		

@@ -16,7 +16,7 @@ public class TrailComponent : MonoBehaviour
     private List<UnityEngine.Vector2> trailList = new List<UnityEngine.Vector2>();
     private int trailListSize = 20;
     private int trailWidth = 5;
-    private float trailFadeTime = 1f;
+    private float trailFadeTime = 0f;
     private FContainer layerContainer;
     private GameObject trailGameObject;
 

@@ -6,8 +6,8 @@ using Xunit;
 
 /// <summary>
 /// The game's own classes as their callers use them: first-start saves and names, the settings
-/// page, saved boosts and totals, health and movement through SendMessage, the input chooser and
-/// bullet trails.
+/// page, saved boosts and totals, health and movement through SendMessage, the input chooser,
+/// bullet trails, animated sprites and the camera's shake.
 /// </summary>
 public class GameClassesTests
 {
@@ -185,6 +185,10 @@ public class GameClassesTests
 		GameObject bullet = new GameObject("bulletGO");
 		TrailComponent trail = TrailComponent.Create(bullet);
 		trail.init(bullet, layer, 4, 20);
+		// Until it is activated there is nothing to fade, and the bullet stays as it is.
+		for (int i = 0; i < 70; i++)
+			EngineLoop.RunFrame();
+		Assert.True(bullet.activeSelf);
 		trail.activateTrail();
 		foreach (Vector3 position in new Vector3[] { Vector3.zero, new Vector3(1, 0, 0), new Vector3(1, 1, 0) })
 		{
@@ -200,5 +204,28 @@ public class GameClassesTests
 		Assert.Equal(new Vector2(16, -2), line.quads[1].tlVertice);
 		Assert.Equal(new Vector2(0, 2), line.quads[1].brVertice);
 		Assert.Equal(new Color(1f, 1f, 1f, 0.6f), line.quads[1].trColor);
+	}
+
+	[Fact]
+	public void PlayOnceRangeStartingPastTheLastFrameHoldsTheLastFrame()
+	{
+		TestGame.BootEngineOnly();
+		SRAnimatedSprite doors = new SRAnimatedSprite("obnetix-turret-0");
+		doors.AddFrame("obnetix-turret-1");
+		Futile.stage.AddChild(doors);
+		doors.setFrameStartStop(5, 5);
+		for (int i = 0; i < 4; i++)
+			EngineLoop.RunFrame();
+		Assert.Equal("obnetix-turret-1", doors.element.name);
+	}
+
+	[Fact]
+	public void CameraWithNoShakeStaysPutOnAFrameOfNoTime()
+	{
+		TestGame.BootEngineOnly();
+		FNode stage = new FNode();
+		SRCamera.Instance.setTargets(stage, null);
+		SRCamera.Instance.update(0f);
+		Assert.Equal(Vector2.zero, new Vector2(stage.x, stage.y));
 	}
 }
