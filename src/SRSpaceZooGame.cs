@@ -379,7 +379,7 @@ public class SRSpaceZooGame : Page
 			}
 			else
 			{	
-				SRCamera.Instance.updateCamera(Time.deltaTime, new Vector2(Futile.stage.x, Futile.stage.y), (Vector2)Camera.main.ScreenToWorldPoint(mousePos), 
+				SRCamera.Instance.updateCamera(Time.deltaTime, new Vector2(Futile.stage.x, Futile.stage.y), Camera.main.ScreenToWorldPoint(mousePos), 
 					player.isVictory);
 			}
 		}
@@ -550,7 +550,7 @@ public class SRSpaceZooGame : Page
 		// index.
 		for (int j = 0; j < tilemap.layerNames.Count; j++)
 		{
-			layerName = (string)tilemap.layerNames[j];
+			layerName = tilemap.layerNames[j];
 			
 			if (layerName == "Background")
 			{
@@ -613,7 +613,7 @@ public class SRSpaceZooGame : Page
 		
 		for (int i = 0; i < tilemap.enemyList.Count; i++)
 		{
-			currentEnemy = (Enemy)tilemap.enemyList[i];
+			currentEnemy = tilemap.enemyList[i];
 			
 			if (currentEnemy.destroyed)
 			{
@@ -646,7 +646,7 @@ public class SRSpaceZooGame : Page
 		
 		for (int i = 0; i < tilemap.animalList.Count; i++)
 		{
-			currentAnimal = (Animal)tilemap.animalList[i];
+			currentAnimal = tilemap.animalList[i];
 			currentAnimal.Update(dt, (int)player.x, (int)player.y);
 			
 			// Hurting any animal also makes enemies hostile.
@@ -690,7 +690,7 @@ public class SRSpaceZooGame : Page
 		
 		for (int i = 0; i < tilemap.barrierList.Count; i++)
 		{
-			currentBarrier = (Barrier)tilemap.barrierList[i];
+			currentBarrier = tilemap.barrierList[i];
 			
 			if (enemiesAreHostile)
 			{

@@ -131,7 +131,7 @@ public class SRSpaceZooUI : FStage
         XMLNode xml = aReader.read(xmlString);
 
         //------> GET THE ROOT NODE OF THE XML. THE ACTUAL DATA IS UNDER HERE
-        XMLNode rootNode = (XMLNode)xml.children[0];
+        XMLNode rootNode = xml.children[0];
 
         //------> FOR EACH MISSION TRY TO FIND THE CORRESPONDING NODE
         foreach (XMLNode missionNode in rootNode.children)
