@@ -542,15 +542,12 @@ public class SRSpaceZooGame : Page
 		tilemap = new SRTilemap();
 		
 		tilemap.loadTMX(getMapForLevel());
-		int i = 0;
 		
 		string layerName = null;
 		
-		// The index i always equals j, so each layer name picks the tilemap layer with the same
-		// index.
-		for (int j = 0; j < tilemap.layerNames.Count; j++)
+		for (int i = 0; i < tilemap.layerNames.Count; i++)
 		{
-			layerName = tilemap.layerNames[j];
+			layerName = tilemap.layerNames[i];
 			
 			if (layerName == "Background")
 			{
@@ -579,8 +576,6 @@ public class SRSpaceZooGame : Page
 				
 				this.AddChild(layer);
 			}
-			
-			i++;
 		}
 		
 		objectLayer = tilemap.objectLayer;
