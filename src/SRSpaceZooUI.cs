@@ -470,13 +470,13 @@ public class SRSpaceZooUI : FStage
         failureUI.AddChild(failureBackground);
 
         //------> LABEL
-        FLabel victoryLabel = new FLabel("smash_font", "FAILURE");
-        victoryLabel.sortZ = 13;
-        victoryLabel.scale = 4.0f;
-        victoryLabel.x = 0;
-        victoryLabel.y = (failureBackground.height / 2.0f) - 1;
-        victoryLabel.SetAnchor(0.5f, 1);
-        failureUI.AddChild(victoryLabel);
+        FLabel failureLabel = new FLabel("smash_font", "FAILURE");
+        failureLabel.sortZ = 13;
+        failureLabel.scale = 4.0f;
+        failureLabel.x = 0;
+        failureLabel.y = (failureBackground.height / 2.0f) - 1;
+        failureLabel.SetAnchor(0.5f, 1);
+        failureUI.AddChild(failureLabel);
 
         //------> MESSAGE
         FLabel failMessage = new FLabel("smash_font", "I, the good Dr. Spacezoo, am not pleased.\n\nSaving animals does not mean blowing them\nand yourself up.\n\nPlease be more carful next time. The\npoor space animals are so very hungry\nand desparately need your help.");
