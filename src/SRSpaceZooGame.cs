@@ -110,29 +110,29 @@ public class SRSpaceZooGame : Page
 	{
 		// Range with ints excludes the upper bound, so values are 1 to 7 and the final else takes
 		// 7.
-		int random = UnityEngine.Random.Range(1,8);
+		int songNumber = UnityEngine.Random.Range(1,8);
 		
-		if (random == 1)
+		if (songNumber == 1)
 		{
 			FSoundManager.PlayMusic("obnetix-song-doece", 0.5f);
 		}
-		else if (random == 2)
+		else if (songNumber == 2)
 		{
 			FSoundManager.PlayMusic("obnetix-song-buvuno", 1f);
 		}
-		else if (random == 3)
+		else if (songNumber == 3)
 		{
 			FSoundManager.PlayMusic("obnetix-song-gupu-sofu", 1f);
 		}
-		else if (random == 4)
+		else if (songNumber == 4)
 		{
 			FSoundManager.PlayMusic("obnetix-song-legami", 1f);
 		}
-		else if (random == 5)
+		else if (songNumber == 5)
 		{
 			FSoundManager.PlayMusic("obnetix-song-livo-roga", 1f);
 		}
-		else if (random == 6)
+		else if (songNumber == 6)
 		{
 			FSoundManager.PlayMusic("obnetix-song-livo-roga2", 1f);
 		}
