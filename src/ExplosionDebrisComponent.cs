@@ -101,19 +101,19 @@ public class ExplosionDebrisComponent : MonoBehaviour
 			// the source and even pieces 15. Every fourth piece has its unit offsets truncated to
 			// int, which leaves it on the source or one unit away. The second argument spreads
 			// angles in whole steps of 360/Count, so 8 pieces get 0, 45, …, 315.
-			int num = (int)(50f * Mathf.Sin((float)(18 * i) * 0.017453292f));
-			int num2 = (int)(50f * Mathf.Cos((float)(18 * i) * 0.017453292f));
+			int offsetX = (int)(50f * Mathf.Sin(18 * i * Mathf.Deg2Rad));
+			int offsetY = (int)(50f * Mathf.Cos(18 * i * Mathf.Deg2Rad));
 			if (i % 2 == 0)
 			{
-				num = (int)(15f * Mathf.Sin((float)(18 * i) * 0.017453292f));
-				num2 = (int)(15f * Mathf.Cos((float)(18 * i) * 0.017453292f));
+				offsetX = (int)(15f * Mathf.Sin(18 * i * Mathf.Deg2Rad));
+				offsetY = (int)(15f * Mathf.Cos(18 * i * Mathf.Deg2Rad));
 			}
 			if (i % 4 == 0)
 			{
-				num = (int)Mathf.Sin((float)(18 * i) * 0.017453292f);
-				num2 = (int)Mathf.Cos((float)(18 * i) * 0.017453292f);
+				offsetX = (int)Mathf.Sin(18 * i * Mathf.Deg2Rad);
+				offsetY = (int)Mathf.Cos(18 * i * Mathf.Deg2Rad);
 			}
-			debris.activateDebris(new Vector2(sourcePos.x + (float)num, sourcePos.y + (float)num2), i * (360 / debrisList.Count));
+			debris.activateDebris(new Vector2(sourcePos.x + offsetX, sourcePos.y + offsetY), i * (360 / debrisList.Count));
 			layerContainer.AddChild(debris);
 		}
 	}
@@ -138,10 +138,10 @@ public class ExplosionDebrisComponent : MonoBehaviour
 			// The burst has 36 particles, one every 10 degrees. Each starts up to 50 times the
 			// scaler from the source and moves outward along the same angle at up to
 			// explosionMaxSpeed.
-			explosionParticle.x = sourcePos.x + UnityEngine.Random.Range(0f, 50f * explosionSizeScaler) * Mathf.Sin((float)i * 0.017453292f);
-			explosionParticle.y = sourcePos.y + UnityEngine.Random.Range(0f, 50f * explosionSizeScaler) * Mathf.Cos((float)i * 0.017453292f);
-			explosionParticle.speedX = UnityEngine.Random.Range(0f, explosionMaxSpeed) * Mathf.Sin((float)i * 0.017453292f);
-			explosionParticle.speedY = UnityEngine.Random.Range(0f, explosionMaxSpeed) * Mathf.Cos((float)i * 0.017453292f);
+			explosionParticle.x = sourcePos.x + UnityEngine.Random.Range(0f, 50f * explosionSizeScaler) * Mathf.Sin(i * Mathf.Deg2Rad);
+			explosionParticle.y = sourcePos.y + UnityEngine.Random.Range(0f, 50f * explosionSizeScaler) * Mathf.Cos(i * Mathf.Deg2Rad);
+			explosionParticle.speedX = UnityEngine.Random.Range(0f, explosionMaxSpeed) * Mathf.Sin(i * Mathf.Deg2Rad);
+			explosionParticle.speedY = UnityEngine.Random.Range(0f, explosionMaxSpeed) * Mathf.Cos(i * Mathf.Deg2Rad);
 			globalParticles.AddParticle(explosionParticle);
 		}
 	}
