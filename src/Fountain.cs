@@ -43,11 +43,11 @@ public class Fountain : FContainer
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			addFoundtainParticle();
+			addFountainParticle();
 		}
 	}
 
-	public void addFoundtainParticle()
+	public void addFountainParticle()
 	{
 		// One definition is reused for every particle; each call only moves it to the current
 		// position and rerolls the tint and speed.
