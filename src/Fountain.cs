@@ -69,13 +69,13 @@ public class Fountain : FContainer
 		fountainParticleDef.y = y;
 		// Red and green share a random value from 0.5 to 1 while blue stays at 1, so tints range
 		// from light blue to white.
-		float num = UnityEngine.Random.Range(0.5f, 1f);
-		fountainParticleDef.startColor.r = num;
-		fountainParticleDef.startColor.g = num;
+		float shade = UnityEngine.Random.Range(0.5f, 1f);
+		fountainParticleDef.startColor.r = shade;
+		fountainParticleDef.startColor.g = shade;
 		// The two axes draw separate integer magnitudes from 0 to 74 and separate angles, so each
 		// axis speed ranges from −74 to 74.
-		fountainParticleDef.speedX = UnityEngine.Random.Range(0, 75) * Mathf.Sin((float)UnityEngine.Random.Range(0, 360) * 0.017453292f);
-		fountainParticleDef.speedY = UnityEngine.Random.Range(0, 75) * Mathf.Cos((float)UnityEngine.Random.Range(0, 360) * 0.017453292f);
+		fountainParticleDef.speedX = UnityEngine.Random.Range(0, 75) * Mathf.Sin(UnityEngine.Random.Range(0, 360) * Mathf.Deg2Rad);
+		fountainParticleDef.speedY = UnityEngine.Random.Range(0, 75) * Mathf.Cos(UnityEngine.Random.Range(0, 360) * Mathf.Deg2Rad);
 		fountainParticles.AddParticle(fountainParticleDef);
 	}
 }
