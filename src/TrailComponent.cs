@@ -22,8 +22,8 @@ public class TrailComponent : MonoBehaviour
 
     public static TrailComponent Create(GameObject gameObject)
     {
-        TrailComponent li = gameObject.AddComponent<TrailComponent>();
-        return li;
+        TrailComponent component = gameObject.AddComponent<TrailComponent>();
+        return component;
     }
 
     public void init(GameObject parentGO, FContainer objectLayerContainer, int newTrailWidth = 4, int newTrailListSize = 20)
@@ -107,7 +107,7 @@ public class TrailComponent : MonoBehaviour
 
         for (int i = 0; i < this.trailList.Count; i++)
         {
-            UnityEngine.Vector2 vec = (UnityEngine.Vector2)this.trailList[i];
+            UnityEngine.Vector2 vec = this.trailList[i];
             if (i == 0)
             {
                 this.trailSprite.MoveTo(vec.x, vec.y);
