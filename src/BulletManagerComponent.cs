@@ -99,7 +99,7 @@ public class BulletManagerComponent : MonoBehaviour
 	{
 		if (this.bulletPool.Count > 0)
 		{
-			Bullet currentBullet = (Bullet)this.bulletPool[0];
+			Bullet currentBullet = this.bulletPool[0];
 			currentBullet.fireBullet(bulletPosition, bulletForce, bulletRotation, bulletDamage, homingEnabled, homingTarget, newHomingDelay);
 			// Must follow fireBullet, which resets the remaining lifetime that this scales.
 			currentBullet.setExtendLifetimePercent(durationMultiplier);
