@@ -47,12 +47,12 @@ public class PowerupHud : FContainer
 	private void loadPowerups()
 	{
 	    // The powerup indices are not in field order: 5 is hack defense and 6 is damage reduction.
-	    powerupHaste = SRPlayerSaveData.getPowerupValue(2);
-	    powerupDamage = SRPlayerSaveData.getPowerupValue(3);
-	    powerupAcceleration = SRPlayerSaveData.getPowerupValue(4);
-	    powerupDamageReduction = SRPlayerSaveData.getPowerupValue(6);
-	    powerupHackDefense = SRPlayerSaveData.getPowerupValue(5);
-	    powerupPickupRadius = SRPlayerSaveData.getPowerupValue(7);
+	    powerupHaste = SRPlayerSaveData.getPowerupValue((int)PowerupType.Haste);
+	    powerupDamage = SRPlayerSaveData.getPowerupValue((int)PowerupType.Damage);
+	    powerupAcceleration = SRPlayerSaveData.getPowerupValue((int)PowerupType.Acceleration);
+	    powerupDamageReduction = SRPlayerSaveData.getPowerupValue((int)PowerupType.PhysicalDefense);
+	    powerupHackDefense = SRPlayerSaveData.getPowerupValue((int)PowerupType.HackDefense);
+	    powerupPickupRadius = SRPlayerSaveData.getPowerupValue((int)PowerupType.PickupRadius);
 	}
 	
 	private void loadStats()
