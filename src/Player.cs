@@ -310,15 +310,15 @@ public class Player : FContainer {
 		thrustParticleDef.speedY = -0.0001f * physicsComponent3D.rigidbody.velocity.y
 			+ UnityEngine.Random.Range(-25, 25);
 		
-		float startColor = UnityEngine.Random.Range(0.5f, 1f);
-		thrustParticleDef.startColor.r = startColor;
-		thrustParticleDef.startColor.g = startColor;
-		thrustParticleDef.startColor.b = startColor;
+		float shade = UnityEngine.Random.Range(0.5f, 1f);
+		thrustParticleDef.startColor.r = shade;
+		thrustParticleDef.startColor.g = shade;
+		thrustParticleDef.startColor.b = shade;
 		
-		startColor = UnityEngine.Random.Range(0.25f, 0.75f);
-		thrustParticleDef.endColor.r = startColor;
-		thrustParticleDef.endColor.g = startColor;
-		thrustParticleDef.endColor.b = startColor;
+		shade = UnityEngine.Random.Range(0.25f, 0.75f);
+		thrustParticleDef.endColor.r = shade;
+		thrustParticleDef.endColor.g = shade;
+		thrustParticleDef.endColor.b = shade;
 		
 		thrustParticles.AddParticle(thrustParticleDef);
 	}
