@@ -240,8 +240,8 @@ public class Enemy : FContainer{
 	// This is a virtual function that will get overwritten in subclasses
 	protected virtual void enemyAttack(int targetX, int targetY)
 	{
-		firingTargetPos.x = (float)targetX;
-		firingTargetPos.y = (float)targetY;
+		firingTargetPos.x = targetX;
+		firingTargetPos.y = targetY;
 		
 		lastFired+= Time.deltaTime;
 		// Subtracting the interval instead of resetting keeps the leftover time, so the fire

@@ -93,8 +93,8 @@ public class EnemyTurret : Enemy
 
 	protected override void enemyAttack(int targetX, int targetY)
 	{
-		firingTargetPos.x = (float)targetX;
-		firingTargetPos.y = (float)targetY;
+		firingTargetPos.x = targetX;
+		firingTargetPos.y = targetY;
 		turretTimer += Time.deltaTime;
 		if (turretTimer < 1f)
 		{
