@@ -127,7 +127,7 @@ public class EnemySpawner : Enemy
 	{
 		// The pool is filled once with ten sentries. After the tenth release, bringUpEnemy and
 		// spawnEnemy return early and the doors keep cycling empty.
-		for (int num = 0; num < 10; num++)
+		for (int i = 0; i < 10; i++)
 		{
 			EnemySentry enemySentry = new EnemySentry(layerContainer, globalParticles, new Vector2(x, y), pathfindingComponent.getPathfindingRef());
 			enemySentry.sortZ = 4f;
