@@ -150,8 +150,7 @@ public class EnemySpawner : Enemy
 		Color color = enemy.enemySprite.color;
 		color.a += 0.015f;
 		enemy.enemySprite.color = color;
-		FSprite fSprite = enemy.enemySprite;
-		fSprite.scale += 0.008f;
+		enemy.enemySprite.scale += 0.008f;
 	}
 
 	private void spawnEnemy()

@@ -78,8 +78,7 @@ public class EnemyTurret : Enemy
 		// scale to 1.
 		color.a += 0.015f;
 		enemySprite.color = color;
-		FSprite fSprite = enemySprite;
-		fSprite.scale += 0.008f;
+		enemySprite.scale += 0.008f;
 	}
 
 	private void bringDownEnemy()
@@ -87,8 +86,7 @@ public class EnemyTurret : Enemy
 		Color color = enemySprite.color;
 		color.a -= 0.015f;
 		enemySprite.color = color;
-		FSprite fSprite = enemySprite;
-		fSprite.scale -= 0.008f;
+		enemySprite.scale -= 0.008f;
 	}
 
 	protected override void enemyAttack(int targetX, int targetY)
