@@ -30,11 +30,11 @@ public class EnemySpawner : Enemy
 		physicsComponent3D.rigidbody.mass = 100000f;
 		pathfindingComponent.disablePathfinding();
 		healthComponent.SetMaxHealth(250f);
-		FSprite fSprite = new FSprite("obnetix-turret-bg");
-		fSprite.x = x;
-		fSprite.y = y;
-		fSprite.sortZ = 4f;
-		layerContainer.AddChild(fSprite);
+		FSprite turretBackground = new FSprite("obnetix-turret-bg");
+		turretBackground.x = x;
+		turretBackground.y = y;
+		turretBackground.sortZ = 4f;
+		layerContainer.AddChild(turretBackground);
 		turretDoors = new SRAnimatedSprite("obnetix-turret-0", 5);
 		turretDoors.AddFrame("obnetix-turret-1");
 		turretDoors.AddFrame("obnetix-turret-2");

@@ -24,11 +24,11 @@ public class EnemyTurret : Enemy
 		bulletManagerComponent.enableBulletTrails(4);
 		firingPatternRateIncrease = 0.15f;
 		healthComponent.SetMaxHealth(250f);
-		FSprite fSprite = new FSprite("obnetix-turret-bg");
-		fSprite.x = x;
-		fSprite.y = y;
-		fSprite.sortZ = 4f;
-		layerContainer.AddChild(fSprite);
+		FSprite turretBackground = new FSprite("obnetix-turret-bg");
+		turretBackground.x = x;
+		turretBackground.y = y;
+		turretBackground.sortZ = 4f;
+		layerContainer.AddChild(turretBackground);
 		// Eleven frames: 0–4 open the doors, 5 holds them fully open, and 6–10 close them,
 		// matching the ranges that enemyAttack plays.
 		turretDoors = new SRAnimatedSprite("obnetix-turret-0", 5);
