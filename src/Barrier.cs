@@ -83,16 +83,16 @@ public class Barrier : FContainer
 		}
 	
 		//DEBRIS
-		float forceResponse = 1000.0f;
+		float debrisDamage = 1000.0f;
 		
 		if (barrierType == 2)
 		{
-			forceResponse = 100000.0f;
+			debrisDamage = 100000.0f;
 		}
 		
 		this.explosionDebrisComponent = ExplosionDebrisComponent.Create(this.physicsComponent3D.gameObject);
 		this.explosionDebrisComponent.addDebrisSprite(this.barrierSpriteName + "-gib");
-		this.explosionDebrisComponent.init(objectLayerContainer, globalParticles, 5, "smashriot-particle", 200f, 0.35f, 1.0f, forceResponse);
+		this.explosionDebrisComponent.init(objectLayerContainer, globalParticles, 5, "smashriot-particle", 200f, 0.35f, 1.0f, debrisDamage);
 
 		//UPDATE
 		this.ListenForUpdate(this.HandleUpdate);
