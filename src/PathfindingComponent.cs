@@ -33,8 +33,8 @@ public class PathfindingComponent : MonoBehaviour
 
 	public static PathfindingComponent Create(GameObject gameObject)
 	{
-		PathfindingComponent li = gameObject.AddComponent<PathfindingComponent>();
-		return li;
+		PathfindingComponent component = gameObject.AddComponent<PathfindingComponent>();
+		return component;
 	}
 
 	public void init(Vector2 position, Rigidbody newBody, Vector3 newPushForce, float newTurningRate, float newPathfindingUpdateInterval, int newReach)
