@@ -107,7 +107,7 @@ public class DialogPopup : FContainer{
 		XMLReader xmlReader = new XMLReader();
         XMLNode xBase = xmlReader.read(xmlString);
         // The first child of the root must be the element whose children are the mission nodes.
-        XMLNode missionBaseNode = (XMLNode)xBase.children[0];
+        XMLNode missionBaseNode = xBase.children[0];
 		
 		foreach (XMLNode node in missionBaseNode.children)
 		{

@@ -204,7 +204,7 @@ public class SRLevelMenu : Page
         XMLNode config = reader.read(configDataString);
         // The first child of the parsed document is taken as the root element that holds the
         // mission nodes.
-        XMLNode configNode = config.children[0] as XMLNode;
+        XMLNode configNode = config.children[0];
         int maxLevelNumber = 0;
 
 
