@@ -121,10 +121,10 @@ public class DialogPopup : FContainer{
 							zooName = subNode.attributes["name"];
 						}
 						
-						foreach (XMLNode lineNode in subNode.children){
-							if (lineNode.tagName == "dialog"){
+						foreach (XMLNode dialogNode in subNode.children){
+							if (dialogNode.tagName == "dialog"){
 								// Now cycle through all of our chunks of dialog
-								foreach (XMLNode chunkNode in lineNode.children){
+								foreach (XMLNode chunkNode in dialogNode.children){
 									if (chunkNode.tagName == "chunk"){	
 										string lineText = string.Empty;
 										string actor = string.Empty;
