@@ -202,24 +202,24 @@ public class SRAboutPage : Page {
 		spaceParticles.AddParticle(animalParticle);
 		
 		// add the particle animal
-		int partRand = Random.Range(0, 6);
-		if (partRand == 0)
+		int animalIndex = Random.Range(0, 6);
+		if (animalIndex == 0)
 		{
 			animalParticle.SetElementByName("obnetix-animal-one");
 		}
-		else if (partRand == 1)
+		else if (animalIndex == 1)
 		{
 			animalParticle.SetElementByName("obnetix-animal-two");
 		}
-		else if (partRand == 2)
+		else if (animalIndex == 2)
 		{
 			animalParticle.SetElementByName("obnetix-animal-three");
 		}
-		else if (partRand == 3)
+		else if (animalIndex == 3)
 		{
 			animalParticle.SetElementByName("obnetix-animal-four");
 		}
-		else if (partRand == 4)
+		else if (animalIndex == 4)
 		{
 			animalParticle.SetElementByName("obnetix-animal-five");
 		}

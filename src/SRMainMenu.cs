@@ -250,25 +250,25 @@ public class SRMainMenu : Page
         this.spaceParticles.AddParticle(this.animalParticle);
 
         // Range(0, 6) returns values from 0 to 5. The else branch takes the value 5.
-        int ranValue = UnityEngine.Random.Range(0, 6);
+        int animalIndex = UnityEngine.Random.Range(0, 6);
 
-        if (ranValue == 0)
+        if (animalIndex == 0)
         {
             this.animalParticle.SetElementByName("obnetix-animal-one");
         }
-        else if (ranValue == 1)
+        else if (animalIndex == 1)
         {
             this.animalParticle.SetElementByName("obnetix-animal-two");
         }
-        else if (ranValue == 2)
+        else if (animalIndex == 2)
         {
             this.animalParticle.SetElementByName("obnetix-animal-three");
         }
-        else if (ranValue == 3)
+        else if (animalIndex == 3)
         {
             this.animalParticle.SetElementByName("obnetix-animal-four");
         }
-        else if (ranValue == 4)
+        else if (animalIndex == 4)
         {
             this.animalParticle.SetElementByName("obnetix-animal-five");
         }
