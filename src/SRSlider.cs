@@ -113,7 +113,7 @@ public class SRSlider : FContainer
 			int soundVolumeLevel = SRPlayerSaveData.getPreferenceInt("preferenceSoundVolume");
 
 			if((soundVolumeLevel > 0) && (sliderMax > 0)) {
-					FSoundManager.soundSource.volume = (float)soundVolumeLevel/(float)sliderMax;
+					FSoundManager.soundSource.volume = (float)soundVolumeLevel/sliderMax;
 			}
 			else {
 				//no sound
@@ -125,7 +125,7 @@ public class SRSlider : FContainer
 			int musicVolumeLevel = SRPlayerSaveData.getPreferenceInt("preferenceMusicVolume");
      			
 			if((musicVolumeLevel > 0) && (sliderMax > 0)) {
-					FSoundManager.musicSource.volume = (float)musicVolumeLevel/(float)sliderMax;
+					FSoundManager.musicSource.volume = (float)musicVolumeLevel/sliderMax;
 			}
 			else {
 				//no sound
