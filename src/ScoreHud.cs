@@ -36,9 +36,9 @@ public class ScoreHud : FContainer
 	
 	private void HandleRandomNameButtonRelease (FButton button)
 	{
-		SRMarkovChainNames mcn = new SRMarkovChainNames (2, 5);
+		SRMarkovChainNames nameGenerator = new SRMarkovChainNames (2, 5);
 		// Replaces whatever is in the field built by showScores with a generated name.
-		playerNameField.setText (mcn.getRandomName());	
+		playerNameField.setText (nameGenerator.getRandomName());	
 	}
 	
 	private void HandleScoreboardButtonRelease (FButton button)
@@ -122,7 +122,7 @@ public class ScoreHud : FContainer
 				changeY = 0;
 			}
 
-			int missionScore = SRPlayerSaveData.getPreferenceInt(baseMissionPreference + i);
+			int levelScore = SRPlayerSaveData.getPreferenceInt(baseMissionPreference + i);
 			
 			FLabel labelLevelNumber = new FLabel ("smash_font", "Level " + i);
 			labelLevelNumber.sortZ = 3;
@@ -134,7 +134,7 @@ public class ScoreHud : FContainer
 			labelLevelNumber.SetAnchor(0f, 0.5f);
 			AddChild(labelLevelNumber);		
 			
-			FLabel labelLevelScore = new FLabel ("smash_font", " " + missionScore);
+			FLabel labelLevelScore = new FLabel ("smash_font", " " + levelScore);
 			labelLevelScore.sortZ = 3;
 			labelLevelScore.x = endX + columnIndex * columnWidth;
 			labelLevelScore.y = changeY * incrementY + startY;
