@@ -82,8 +82,8 @@ public class SRTilemap : FContainer {
 	/// whole map is read. Layers without children are skipped.
 	/// </summary>
 	public void parseTMX(string fileDataTMX) {
-		XMLReader r = new XMLReader();
-		XMLNode xml = r.read(fileDataTMX);
+		XMLReader reader = new XMLReader();
+		XMLNode xml = reader.read(fileDataTMX);
 		
 		XMLNode mapRoot = xml.children[0] as XMLNode;
 		foreach (XMLNode mapNode in mapRoot.children)  {		
@@ -159,11 +159,11 @@ public class SRTilemap : FContainer {
 	}
 	
 	/// <summary>
-	/// Keeps the last tileset in file order whose firstgid is not above num, and falls back to the
-	/// first tileset. With firstgids 1 and 65, num 70 selects the second tileset and num 10 the
+	/// Keeps the last tileset in file order whose firstgid is not above tileID, and falls back to the
+	/// first tileset. With firstgids 1 and 65, tileID 70 selects the second tileset and tileID 10 the
 	/// first.
 	/// </summary>
-	private string getTilesetNameForID(int num) {
+	private string getTilesetNameForID(int tileID) {
 		if (tilesets.Count < 1) {
 			Debug.Log("SRTilemap: No Tilesets found.");
 			return string.Empty;
@@ -171,7 +171,7 @@ public class SRTilemap : FContainer {
 		XMLNode tilesetNode = tilesets[0];
 		foreach (XMLNode searchNode in tilesets) {
 			int firstGID = int.Parse(searchNode.attributes["firstgid"]);
-			if (firstGID <= num) {
+			if (firstGID <= tileID) {
 				tilesetNode = searchNode;
 			}
 		}
