@@ -380,8 +380,7 @@ public class SRTilemap : FContainer {
 					float delay = 0.0f;
 					foreach (XMLNode propNode in childNode.children) {
 						if (propNode.tagName == "properties") {
-							XMLNode propValNode = propNode;
-							foreach (XMLNode valNode in propValNode.children) {
+							foreach (XMLNode valNode in propNode.children) {
 								if (valNode.attributes["name"] == "Delay") {
 									delay = float.Parse(valNode.attributes["value"]);
 								}
@@ -393,22 +392,21 @@ public class SRTilemap : FContainer {
 					// The spawner is handed the live enemyList, the same list it is then added to.
 					EnemySpawner newEnemy = new EnemySpawner(objectLayer, enemyList, globalParticles, pos, pathFinding, delay);						
 					newEnemy.sortZ = 11.0f;
-					enemyList.Add((Enemy)newEnemy);
+					enemyList.Add(newEnemy);
 					objectLayer.AddChild(newEnemy);
 				}
 				else if (childNode.attributes["type"] == "EnemyFeederBoss") {
 					Vector2 pos = new Vector2(float.Parse(childNode.attributes["x"]), -float.Parse(childNode.attributes["y"]));
 					EnemyFeederBoss newEnemy = new EnemyFeederBoss(objectLayer, globalParticles, pos, pathFinding);
 					newEnemy.sortZ = 11.0f;
-					enemyList.Add((Enemy)newEnemy);
+					enemyList.Add(newEnemy);
 					objectLayer.AddChild(newEnemy);
 				}				
 				else if (childNode.attributes["type"] == "AnimalSpawner") {
 					bool spawnsTargetAnimal = false;
 					foreach (XMLNode propNode in childNode.children) {
 						if (propNode.tagName == "properties") {
-							XMLNode propValNode = propNode;
-							foreach (XMLNode valNode in propValNode.children) {
+							foreach (XMLNode valNode in propNode.children) {
 								if (valNode.attributes["name"] == "SpawnsTargetAnimal") {
 									spawnsTargetAnimal = bool.Parse(valNode.attributes["value"]);
 								}
@@ -438,8 +436,7 @@ public class SRTilemap : FContainer {
 					bool barrierDeactivated = false;
 					foreach (XMLNode propNode in childNode.children) {
 						if (propNode.tagName == "properties") {
-							XMLNode propValNode = propNode;
-							foreach (XMLNode valNode in propValNode.children) {
+							foreach (XMLNode valNode in propNode.children) {
 								if (valNode.attributes["name"] == "Rotate") {
 									rotateBarrier = bool.Parse(valNode.attributes["value"]);
 								}
