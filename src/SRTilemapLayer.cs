@@ -51,9 +51,9 @@ public class SRTilemapLayer : FContainer {
 		// Build the map.
 		foreach (string line in lines) {
 			if (line != string.Empty) {
-				string[] tiles2 = line.Split(new char[] {','});					
+				string[] lineTiles = line.Split(new char[] {','});					
 				width = 0;
-				foreach (string tile in tiles2) {
+				foreach (string tile in lineTiles) {
 					if (tile != string.Empty) {
 						int tilenum = int.Parse(tile);	
 						// The array is row-major: with 30 tiles wide, column 3 of row 2 lands at
@@ -72,11 +72,11 @@ public class SRTilemapLayer : FContainer {
 	protected void buildTiles(bool collisionBodies, Vector4 colorVector) {
 		for (int h = 0; h < tilesWide; h++) {
 			for (int v = 0; v < tilesHigh; v++) {
-				int i = tileArray[h+(v*tilesWide)];
+				int tileNum = tileArray[h+(v*tilesWide)];
 				
 				bool useCollisionBodies = collisionBodies;
 				// Tile 0 is empty and gets no child.
-				if (i > 0) {
+				if (tileNum > 0) {
 					// h is the column and v the row, and positions are tile centers: h 2, v 1
 					// gives x 40, y -24.
 					float posX = ((h*tileWidth) + tileWidth/2);
@@ -87,16 +87,16 @@ public class SRTilemapLayer : FContainer {
 					}
 					
 					if (useCollisionBodies) {
-						SRTile newTile = new SRTile(i, posX, posY);
+						SRTile newTile = new SRTile(tileNum, posX, posY);
 						newTile.tileSprite.shader = shader;
 						newTile.tileSprite.color = new Color(colorVector.x, colorVector.y, colorVector.z, colorVector.w);
 						AddChild(newTile);
 						
-						if (i == 19 || i == 20)
+						if (tileNum == 19 || tileNum == 20)
 							newTile.tileSprite.color = new Color(0.8f, 0.8f, 0.8f, 1.0f);						
 					}
 					else {
-						FSprite newTile = new FSprite("obnetix-tile-"+i);
+						FSprite newTile = new FSprite("obnetix-tile-"+tileNum);
 						newTile.shader = shader;
 						newTile.color = new Color(colorVector.x, colorVector.y, colorVector.z, colorVector.w);
 						newTile.x = posX;
