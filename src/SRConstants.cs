@@ -51,7 +51,7 @@ public static class SRConstants
 		
 		if (volumeLevel > 0)
 		{
-			return (float)volumeLevel / 11.0f;
+			return volumeLevel / 11.0f;
 		}
 		
 		return 0f;
