@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The first commit's own logic that needs no other part: line intersection, line quads, rolling
+/// The game's own logic that needs no other part: line intersection, line quads, rolling
 /// averages, the stats tracker's path sampling and tile layers.
 /// </summary>
 public class CoreLogicTests
