@@ -85,7 +85,7 @@ public class SRTilemap : FContainer {
 		XMLReader reader = new XMLReader();
 		XMLNode xml = reader.read(fileDataTMX);
 		
-		XMLNode mapRoot = xml.children[0] as XMLNode;
+		XMLNode mapRoot = xml.children[0];
 		foreach (XMLNode mapNode in mapRoot.children)  {		
 			if (mapNode.tagName == "tileset") {
 				tilesets.Add(mapNode);
@@ -177,7 +177,7 @@ public class SRTilemap : FContainer {
 		}
 
 		// Assume only one image source.
-		XMLNode childNode = tilesetNode.children[0] as XMLNode;
+		XMLNode childNode = tilesetNode.children[0];
 		string imageSource = childNode.attributes["source"];
 		
 		// Assume directory struct.
